@@ -1,0 +1,19 @@
+using TMPro;
+using UnityEngine;
+
+public class DropdownSample : MonoBehaviour
+{
+    [SerializeField] private TextMeshProUGUI text;
+
+    [SerializeField] private TMP_Dropdown dropdownWithoutPlaceholder;
+
+    [SerializeField] private TMP_Dropdown dropdownWithPlaceholder;
+
+    public void OnButtonClick()
+    {
+        // Only the placeholder dropdown is checked. Any value above -1 counts as a selection.
+        text.text = dropdownWithPlaceholder.value > -1
+            ? "Selected values:\n" + dropdownWithoutPlaceholder.value + " - " + dropdownWithPlaceholder.value
+            : "Error: Please make a selection";
+    }
+}
