@@ -46,7 +46,7 @@ public class PlayerHandler : ScriptableObject
     // Collected weapons
     [Header("Collected Weapons")]
     [SerializeField] public List<Weapons> weapons;
-    [HideInInspector] public WeaponType weaponType;
+    [HideInInspector] public Weapons weaponType;
 
     // Player Weapons
 
