@@ -20,6 +20,8 @@ public class Scenes
     public readonly PlayerHandler Handler = ScriptableObject.CreateInstance<PlayerHandler>();
     public readonly LevelSO Levels = ScriptableObject.CreateInstance<LevelSO>();
     public readonly EnemyHandler Blackboard = ScriptableObject.CreateInstance<EnemyHandler>();
+    public readonly EnemyHandler Broccolini = ScriptableObject.CreateInstance<EnemyHandler>();
+    public readonly EnemyHandler BedMonster = ScriptableObject.CreateInstance<EnemyHandler>();
     public readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
 
     /// <summary>Resets the engine, declares layers and the build list, makes the assets and prefabs,
@@ -72,11 +74,40 @@ public class Scenes
         Blackboard.blackboardProjRange = 30;
         Blackboard.blackboardProjSpeed = 20;
 
-        foreach (string name in new[] { "DeathPuff", "ChalkBreak", "FootPuff", "PencilVFX", "BlastVFX", "Transition", "ExplosionVFX" })
+        Broccolini._type = EnemyType.Broccolini;
+        Broccolini.maxHealth = 4;
+        Broccolini.currentHealth = 4;
+        Broccolini.attackRadius = 4;
+        Broccolini.stopRadius = 8;
+        Broccolini.detectionRadius = 20;
+        Broccolini.moveSpeed = 5;
+        Broccolini.broccoliniHeadbuttDamage = 1;
+        Broccolini.broccoliniFallCooldown = 1;
+        Broccolini.broccoliniJumpForceX = 1;
+        Broccolini.broccoliniJumpForceY = 8;
+
+        BedMonster._type = EnemyType.BedMonster;
+        BedMonster.maxHealth = 6;
+        BedMonster.currentHealth = 6;
+        BedMonster.attackRadius = 5;
+        BedMonster.stopRadius = 4.9f;
+        BedMonster.detectionRadius = 20;
+        BedMonster.moveSpeed = 2;
+        BedMonster.monsterBedDamage = 2;
+        BedMonster.monsterShockwaveDamage = 2;
+        BedMonster.monsterShockwaveDuration = 1;
+        BedMonster.monsterShockwaveRadius = 8;
+
+        foreach (string name in new[] { "DeathPuff", "ChalkBreak", "FootPuff", "PencilVFX", "BlastVFX", "Transition", "ExplosionVFX", "BroccHit", "SlamEffect" })
         {
             Prefabs[name] = Host.Prefab(name);
             Make("Effect", Prefabs[name].transform);
+            Make("Ring", Prefabs[name].transform);
         }
+        GameObject shockwave = Host.Prefab("Shockwave");
+        Add<BoxCollider>(shockwave, ("isTrigger", true));
+        Add<Shockwave>(shockwave);
+        Prefabs["Shockwave"] = shockwave;
         GameObject chalk = Host.Prefab("Chalk");
         GameObject sphere = Make("Sphere", chalk.transform);
         Add<BoxCollider>(sphere, ("isTrigger", true), ("size", Vector3.one * 0.3f));
@@ -308,6 +339,50 @@ public class Scenes
             ("deathPuff", Prefabs["DeathPuff"]), ("_chalkBreak", Prefabs["ChalkBreak"]) };
         all.AddRange(fields);
         RangedEnemyAI ai = Add<RangedEnemyAI>(enemy, all.ToArray());
+        enemy.SetActive(true);
+        return ai;
+    }
+
+    /// <summary>A broccolini: agent, Rigidbody and script on the root, its model (the first child)
+    /// carrying the hitbox on the Entity layer.</summary>
+    public BroccoliniAI BroccoliniEnemy(Vector3 position)
+    {
+        GameObject enemy = Make("Broccolini", null, position);
+        enemy.SetActive(false);
+        enemy.tag = "Enemy";
+        Add<NavMeshAgent>(enemy);
+        Add<Rigidbody>(enemy);
+        GameObject model = Make("Model", enemy.transform);
+        model.layer = Entity;
+        BroccoliniAI ai = Add<BroccoliniAI>(enemy, ("_baseHandler", Broccolini), ("broccoliniAnimator", Add<Animator>(model)),
+            ("hitbox", Add<CapsuleCollider>(model, ("center", new Vector3(0, 1, 0)))), ("layerMask", (LayerMask)LayerMask.GetMask("Default", "Player")),
+            ("_brocHit", Event("event:/Broccolini/Hit")), ("_brocHurt", Event("event:/Broccolini/Hurt")), ("_brocAttack", Event("event:/Broccolini/Attack")),
+            ("_enemyDeath", Event("event:/Enemy/Death")), ("deathPuff", Prefabs["DeathPuff"]), ("_broccHit", Prefabs["BroccHit"]),
+            ("_headPoint", Make("Head", model.transform, new Vector3(0, 2, 0))));
+        enemy.SetActive(true);
+        return ai;
+    }
+
+    /// <summary>A bed monster: agent and script on the root, the bed (tagged and named Bed, on the Bed
+    /// layer) and the monster's body (Entity layer) under it.</summary>
+    public BedMonsterAI BedMonsterEnemy(Vector3 position)
+    {
+        GameObject enemy = Make("BedMonster", null, position);
+        enemy.SetActive(false);
+        enemy.tag = "Enemy";
+        Add<NavMeshAgent>(enemy);
+        GameObject bed = Make("Bed", enemy.transform);
+        bed.tag = "Bed";
+        bed.layer = Bed;
+        Add<BoxCollider>(bed, ("center", new Vector3(0, 0.5f, 0)), ("size", new Vector3(2, 1, 3)));
+        GameObject body = Make("Body", enemy.transform);
+        body.layer = Entity;
+        BedMonsterAI ai = Add<BedMonsterAI>(enemy, ("_baseHandler", BedMonster), ("bedMonsterAnimator", Add<Animator>(body)), ("bed", bed),
+            ("monsterCollider", Add<CapsuleCollider>(body, ("center", new Vector3(0, 1.5f, 0)))), ("shockwavePoint", Make("ShockwavePoint", enemy.transform)),
+            ("shockwavePrefab", Prefabs["Shockwave"]), ("layerMask", (LayerMask)LayerMask.GetMask("Default", "Player")),
+            ("_bedMonAttack", Event("event:/BedMonster/Attack")), ("_bedMonHit", Event("event:/BedMonster/Hit")), ("_bedMonHurt", Event("event:/BedMonster/Hurt")),
+            ("_bedMonShieldHurt", Event("event:/BedMonster/ShieldHurt")), ("_enemyDeath", Event("event:/Enemy/Death")),
+            ("_slamEffect", Prefabs["SlamEffect"]), ("deathPuff", Prefabs["DeathPuff"]));
         enemy.SetActive(true);
         return ai;
     }

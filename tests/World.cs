@@ -30,6 +30,19 @@ public abstract class World : IDisposable
         return save;
     }
 
+    /// <summary>The player on its floor, under the main camera; its Start runs on the next frame.</summary>
+    protected GameObject MakePlayer(Vector3 position = default)
+    {
+        Scenes.MainCamera(Vector3.zero);
+        GameObject player = Scenes.Player(position);
+        Scenes.Ground(player);
+        return player;
+    }
+
+    protected static PlayerControls.PlayerActions Actions(GameObject player) => player.GetComponent<PlayerMovement>().pc.Player;
+
+    protected static bool Played(string path) => FMODUnity.RuntimeManager.oneShots.Exists(s => s.path == path);
+
     protected string[] SavedLines => File.ReadAllLines(Path.Combine(Folder, "saveFile.txt"));
 
     /// <summary>Loads a scene as the game does and runs the frame that fills it.</summary>
