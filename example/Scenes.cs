@@ -209,10 +209,17 @@ public class Scenes
             ("resolutionDropdown", Add<TMP_Dropdown>(Make("Resolution", settings, ui: true))), ("propellerToggle", Add<Toggle>(Make("Propeller", settings, ui: true))));
         menu.SetActive(true);
 
-        GameObject music = Make("Music");
-        music.SetActive(false);
-        Add<MainMenuMusic>(music, ("_mainMenuMusic", Event("event:/Music/MainMenu")), ("handler", Handler), ("StaysOnLoad", true));
-        music.SetActive(true);
+        MenuMusic(Event("event:/Music/MainMenu"));
+    }
+
+    /// <summary>The menu's music object, kept across scene loads.</summary>
+    public MainMenuMusic MenuMusic(EventReference music)
+    {
+        GameObject go = Make("Music");
+        go.SetActive(false);
+        MainMenuMusic component = Add<MainMenuMusic>(go, ("_mainMenuMusic", music), ("handler", Handler), ("StaysOnLoad", true));
+        go.SetActive(true);
+        return component;
     }
 
     public void Cutscene()

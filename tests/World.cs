@@ -41,6 +41,10 @@ public abstract class World : IDisposable
 
     protected static PlayerControls.PlayerActions Actions(GameObject player) => player.GetComponent<PlayerMovement>().pc.Player;
 
+    /// <summary>A field by name, private serialized ones included, as the inspector shows it.</summary>
+    protected static T Field<T>(object target, string name) =>
+        (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+
     protected static bool Played(string path) => FMODUnity.RuntimeManager.oneShots.Exists(s => s.path == path);
 
     protected string[] SavedLines => File.ReadAllLines(Path.Combine(Folder, "saveFile.txt"));
