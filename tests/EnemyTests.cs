@@ -120,6 +120,17 @@ public class EnemyTests : World
         BedMonsterAI bed = Scenes.BedMonsterEnemy(new Vector3(0, 0, 8));
         Animator animator = Field<Animator>(bed, "bedMonsterAnimator");
         Host.Frame();
+        Transform look = GameObject.Find("FreeLook").transform;
+        look.LookAt(bed.transform.position + Vector3.up * 0.5f);
+        Host.Frame();
+        Actions(player).RangedAttack.Press();
+        Host.Frame();
+        Actions(player).RangedAttack.Release();
+        Assert.True(Count("event:/Weapons/PencilHitBed") == 1);
+        Assert.Equal(6, bed.handler.currentHealth);
+
+        look.rotation = Quaternion.identity;
+        Host.Frame();
         Scenes.Handler.weapons.Add(Weapons.Shotgun);
         Actions(player).Weapon2.Press();
         Actions(player).RangedAttack.Press();

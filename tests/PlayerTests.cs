@@ -179,6 +179,7 @@ public class PlayerTests : World
         Scenes.Blackboard.currentHealth = 10;
         GameObject player = MakePlayer();
         RangedEnemyAI enemy = Scenes.BlackboardEnemy(new Vector3(0, 0, 10));
+        BedMonsterAI bed = Scenes.BedMonsterEnemy(new Vector3(4.5f, 0, 13));
         var input = Actions(player);
         Host.Frame();
         input.Grenade.Press();
@@ -200,6 +201,7 @@ public class PlayerTests : World
         Assert.True(duck == null);
         Assert.Equal(7, enemy.handler.currentHealth);
         Assert.True(Played("event:/Duck/Explosion"));
+        Assert.True(Field<Animator>(bed, "bedMonsterAnimator").GetBool("isKnockedAway?"));
     }
 
     [Fact]
