@@ -128,7 +128,6 @@ namespace UnityEngine
         public float startWidth, endWidth;
         readonly Vector3[] positions = new Vector3[2];
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class ParticleSystem : Component

@@ -12,7 +12,6 @@ namespace UnityEngine.InputSystem
         public event Action<CallbackContext> performed;
 
         public InputAction(string name = null) { this.name = name; }
-        public bool enabled => isEnabled;
         public void Enable() => isEnabled = true;
         public void Disable() => isEnabled = false;
         public bool IsPressed() => isEnabled && pressed;

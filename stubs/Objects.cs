@@ -148,8 +148,6 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            gameObject.BroadcastMessage(methodName, parameter, options);
     }
 
     public class Behaviour : Component
@@ -168,7 +166,6 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-        public void StopAllCoroutines() => Host.StopCoroutines(this);
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time);
     }
 
@@ -240,7 +237,6 @@ namespace UnityEngine
         public Vector3 up => rotation * Vector3.up;
 
         public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
-        public void LookAt(Transform target) => LookAt(target.position);
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
     }
 }

@@ -26,7 +26,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
         public Rigidbody rigidbody => collider.attachedRigidbody;
         public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
@@ -84,9 +83,8 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Collider collider;
         public GameObject gameObject;
-        public Collision(GameObject gameObject) { this.gameObject = gameObject; collider = gameObject.GetComponent<Collider>(); }
+        public Collision(GameObject gameObject) { this.gameObject = gameObject; }
     }
 
     public class Rigidbody : Component
@@ -149,7 +147,7 @@ namespace UnityEngine
                 if (miss || enter > exit || enter < 0 || enter > best) continue;
                 best = enter;
                 found = true;
-                hit = new RaycastHit { point = origin + dir * enter, distance = enter, collider = c };
+                hit = new RaycastHit { point = origin + dir * enter, collider = c };
             }
             return found;
         }

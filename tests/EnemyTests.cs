@@ -144,7 +144,7 @@ public class EnemyTests : World
         Assert.True(bed.GetComponent<NavMeshAgent>().enabled);
 
         for (int i = 0; i < 600 && !bed.attacked; i++) Host.Frame();
-        bed.BroadcastMessage("MoveBed");
+        bed.gameObject.BroadcastMessage("MoveBed");
         Assert.False(animator.GetBool("isKnockedAway?"));
 
         bed.TakeDamage(2);
@@ -167,7 +167,7 @@ public class EnemyTests : World
         Assert.InRange(near.transform.position.z, 1.9f, 2.1f);
         Assert.Equal(-20, far.transform.position.z);
 
-        near.BroadcastMessage("TakeDamage", 1);
+        near.gameObject.BroadcastMessage("TakeDamage", 1);
         Assert.True(near.damagedRecently);
         Host.Run(0.4f);
         Assert.True(near.damagedRecently);
