@@ -35,8 +35,7 @@ namespace UnityEngine
         /// <summary>Sends OnApplicationQuit to the scene's scripts and marks the application as quit.</summary>
         public static void Quit()
         {
-            foreach (GameObject go in Host.Live())
-                foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>()) Host.Call(b, "OnApplicationQuit");
+            foreach (GameObject go in Host.Live().ToList()) Host.Message(go, "OnApplicationQuit", null);
             Host.Quit = true;
         }
     }
@@ -71,7 +70,6 @@ namespace UnityEngine
     {
         internal static System.Random generator = new System.Random(0);
         public static int Range(int minInclusive, int maxExclusive) => maxExclusive <= minInclusive ? minInclusive : generator.Next(minInclusive, maxExclusive);
-        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)generator.NextDouble() * (maxInclusive - minInclusive);
     }
 
     public class Animator : Behaviour
