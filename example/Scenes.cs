@@ -61,6 +61,8 @@ public class Scenes
             new Level { roomType = RoomType.Random, layoutIndex = 0 },
             new Level { roomType = RoomType.Curated, scene = "BossRoom" },
         };
+        // One slot per level, as the asset holds once a run has been generated: the save file keeps one line per slot.
+        Levels.levelOrder = new List<string>(new string[Levels.levels.Count]);
         Levels.layouts = new List<Layout> { new Layout { scenes = new List<string> { "Room1", "Room2" } } };
 
         Blackboard._type = EnemyType.Blackboard;

@@ -68,31 +68,30 @@ public class MenuTests : World
     }
 
     [Fact]
-    public void ContinueReloadsTheSavedRunAndTheButtonsFollowTheSave()
+    public void ContinueAfterARestartReloadsTheSavedRoomAndTheButtonsFollowTheSave()
     {
-        SaveFile save = MakeSaveFile(Scenes.Handler, Scenes.Levels);
-        Scenes.Levels.levelOrder = new List<string> { null, "Room2", "Room1", "BossRoom" };
-        Scenes.Levels.levelIndex = 3;
-        Scenes.Handler.runDone = false;
-        Scenes.Handler.firstRunCompleted = false;
-        save.Save();
-        Scenes.Levels.levelIndex = 0;
-        Object.Destroy(save.gameObject);
-
         CameraSwitching menu = LoadMenu();
+        Assert.False(Field<GameObject>(menu, "hardModeToggle").activeSelf);
+        menu.NewGame();
+        menu.MoveToStartGame();
+        Host.Run(0.05f);
+        string room = Scene;
+
+        Scenes restarted = new Scenes(Folder);
+        menu = LoadMenu();
         GameObject toggle = Field<GameObject>(menu, "hardModeToggle");
         Assert.True(Field<GameObject>(menu, "continueButton").activeSelf);
         Assert.False(toggle.activeSelf);
-        Scenes.Handler.firstRunCompleted = true;
+        restarted.Handler.firstRunCompleted = true;
         toggle.GetComponent<Toggle>().isOn = true;
         Host.Frame();
         Assert.True(toggle.activeSelf);
-        Assert.True(Scenes.Handler.hardMode);
+        Assert.True(restarted.Handler.hardMode);
 
         menu.ContinueGame();
         menu.MoveToStartGame();
         Host.Run(0.05f);
-        Assert.Equal(("Room1", 3), (Scene, Scenes.Levels.levelIndex));
+        Assert.Equal((room, 2), (Scene, restarted.Levels.levelIndex));
     }
 
     [Fact]

@@ -11,7 +11,7 @@ public class SaveFileTests : World
         handler.currentHealth = 4;
         handler.weapons.Add(Weapons.Shotgun);
         SaveFile save = MakeSaveFile(handler, Scenes.Levels);
-        Assert.Equal(new[] { "10", "2", "1", "1", "1", "1", "1", "1", "1", "0", "0", "0", "0", "1", "0", "1" }, SavedLines);
+        Assert.Equal(new[] { "10", "2", "1", "1", "1", "1", "1", "1", "1", "0", "0", "0", "0", "null", "null", "null", "null", "0", "0", "1" }, SavedLines);
 
         handler.currentHealth = 7;
         handler.resolution = Resolutions.r_1440x900;
@@ -25,6 +25,7 @@ public class SaveFileTests : World
         handler.propellerMode = true;
         handler.hardMode = true;
         handler.runDone = false;
+        handler.firstRunCompleted = true;
         Scenes.Levels.levelOrder = new List<string> { "Room1", null, "BossRoom" };
         Scenes.Levels.levelIndex = 1;
         save.Save();
