@@ -251,20 +251,28 @@ public class Scenes
         BlackboardEnemy(new Vector3(0, 0, 10));
     }
 
-    /// <summary>A floor with its top at y 0 that holds the player up and, while it stands on it,
-    /// reports the contact to the player's ground trigger on each physics step.</summary>
+    /// <summary>A floor with its top at y 0 that holds up every body over it, sends a body that lands on
+    /// it OnCollisionEnter and, while the player stands on it, reports the contact to the player's
+    /// ground trigger on each physics step.</summary>
     public static void Ground(GameObject player)
     {
         GameObject ground = Make("Ground", null, new Vector3(0, -0.5f, 0));
         ground.tag = "Ground";
         BoxCollider floor = Add<BoxCollider>(ground, ("size", new Vector3(200, 1, 200)));
+        HashSet<Rigidbody> above = new HashSet<Rigidbody>();
         Host.PhysicsStep = () =>
         {
-            if (!player || !ground || player.transform.position.y > 0.01f) return;
-            Rigidbody rb = player.GetComponent<Rigidbody>();
-            player.transform.position = new Vector3(player.transform.position.x, 0, player.transform.position.z);
-            if (rb.velocity.y < 0) rb.velocity = new Vector3(rb.velocity.x, 0, rb.velocity.z);
-            player.SendMessage("OnTriggerStay", floor);
+            if (!ground) return;
+            foreach (Rigidbody rb in UnityEngine.Object.FindObjectsOfType<Rigidbody>())
+            {
+                Vector3 position = rb.transform.position;
+                if (Math.Abs(position.x) > 100 || Math.Abs(position.z) > 100) continue;
+                if (position.y > 0.01f) { above.Add(rb); continue; }
+                rb.transform.position = new Vector3(position.x, 0, position.z);
+                if (rb.velocity.y < 0) rb.velocity = new Vector3(rb.velocity.x, 0, rb.velocity.z);
+                if (above.Remove(rb)) rb.gameObject.SendMessage("OnCollisionEnter", new Collision(ground));
+                if (rb.gameObject == player) player.SendMessage("OnTriggerStay", floor);
+            }
         };
     }
 

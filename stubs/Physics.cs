@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics (UnityEngine: Physics, colliders, Rigidbody, Ray, RaycastHit,
 // LayerMask). Colliders are unrotated boxes; there is no contact detection (the host sends the
-// trigger and collision messages) and no gravity.
+// trigger and collision messages and holds bodies on its floors).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -91,12 +91,14 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public float mass = 1;
+        public bool useGravity = true;
         public RigidbodyInterpolation interpolation;
         public RigidbodyConstraints constraints;
         public void AddForce(Vector3 force) => velocity += force / mass * Time.fixedDeltaTime;
 
         internal void Step(float dt)
         {
+            if (useGravity) velocity += Physics.gravity * dt;
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0;
@@ -106,9 +108,11 @@ namespace UnityEngine
 
     public static class Physics
     {
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+
         static IEnumerable<Collider> Colliders() => Host.Live().SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled);
 
-        /// <summary>One fixed step: each Rigidbody by its velocity, each enabled agent toward its destination.</summary>
+        /// <summary>One fixed step: each Rigidbody by gravity and its velocity, each enabled agent toward its destination.</summary>
         internal static void Step(float dt)
         {
             foreach (Component c in Host.Live().SelectMany(g => g.components).ToList())

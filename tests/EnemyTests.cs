@@ -76,6 +76,8 @@ public class EnemyTests : World
         Assert.True(Count("event:/Broccolini/Hit") == 1);
         Host.Run(1);
         Assert.Equal(9, Scenes.Handler.currentHealth);
+        Host.Run(3);
+        Assert.Equal((8, 2, 0f), (Scenes.Handler.currentHealth, Count("event:/Broccolini/Hit"), broc.transform.position.y));
 
         broc.TakeDamage(1);
         Assert.Equal(3, broc.handler.currentHealth);

@@ -63,10 +63,13 @@ public class PlayerTests : World
         Assert.Equal(0.25f, propeller.speed);
         Assert.Equal(Vector3.zero, model.Find("Bow").localScale);
         Scenes.Handler.jumpPower = 12.5f;
+        Scenes.Handler.gravity = 0.2f;
         Actions(player).Jump.Press();
         Host.Run(0.1f);
         Assert.Equal(8, propeller.speed);
         Assert.True(propeller.transform.localRotation != Quaternion.identity);
+        Host.Run(1.3f);
+        Assert.Equal((0f, 0.25f), (player.transform.position.y, propeller.speed));
     }
 
     [Fact]
@@ -178,8 +181,8 @@ public class PlayerTests : World
         Scenes.Blackboard.maxHealth = 10;
         Scenes.Blackboard.currentHealth = 10;
         GameObject player = MakePlayer();
-        RangedEnemyAI enemy = Scenes.BlackboardEnemy(new Vector3(0, 0, 10));
-        BedMonsterAI bed = Scenes.BedMonsterEnemy(new Vector3(4.5f, 0, 13));
+        RangedEnemyAI enemy = Scenes.BlackboardEnemy(new Vector3(0, 0, 30));
+        BedMonsterAI bed = Scenes.BedMonsterEnemy(new Vector3(4.5f, 0, 26));
         var input = Actions(player);
         Host.Frame();
         input.Grenade.Press();
@@ -192,13 +195,13 @@ public class PlayerTests : World
         Host.Run(0.25f);
         DuckGrenade duck = Object.FindObjectOfType<DuckGrenade>();
         Assert.InRange(player.GetComponent<BasePlayer>().duckMask.rectTransform.anchoredPosition.x, 0, 10);
-        duck.GetComponent<Rigidbody>().velocity = Vector3.zero;
-        duck.transform.position = new Vector3(4.5f, 1.5f, 10);
-        duck.gameObject.SendMessage("OnCollisionEnter", new Collision(GameObject.Find("Ground")));
         Host.Run(2.3f);
         Assert.False(duck == null);
         Host.Run(0.3f);
         Assert.True(duck == null);
+        Assert.Single(FMODUnity.RuntimeManager.oneShots, s => s.path == "event:/Duck/Bounce");
+        Transform blast = GameObject.Find("ExplosionVFX(Clone)").transform;
+        Assert.Equal((0f, 0.4f), (blast.position.y, blast.GetChild(0).localScale.x));
         Assert.Equal(7, enemy.handler.currentHealth);
         Assert.True(Played("event:/Duck/Explosion"));
         Assert.True(Field<Animator>(bed, "bedMonsterAnimator").GetBool("isKnockedAway?"));
