@@ -1,17 +1,21 @@
 // Stand-in for the Input System (UnityEngine.InputSystem): an action the host presses with a value
-// and releases; performed fires while the action is enabled.
+// and releases; performed fires while the action is enabled, and for a pass-through action also on
+// the release, with the rest value.
 using System;
 
 namespace UnityEngine.InputSystem
 {
+    public enum InputActionType { Value, Button, PassThrough }
+
     public class InputAction
     {
         public string name;
+        public InputActionType type;
         bool isEnabled, pressed;
         object value;
         public event Action<CallbackContext> performed;
 
-        public InputAction(string name = null) { this.name = name; }
+        public InputAction(string name = null, InputActionType type = InputActionType.Value) { this.name = name; this.type = type; }
         public void Enable() => isEnabled = true;
         public void Disable() => isEnabled = false;
         public bool IsPressed() => isEnabled && pressed;
@@ -24,8 +28,14 @@ namespace UnityEngine.InputSystem
             if (isEnabled) performed?.Invoke(new CallbackContext(this));
         }
 
-        /// <summary>Host side: the control is let go.</summary>
-        public void Release() => pressed = false;
+        /// <summary>Host side: the control is let go; a pass-through action performs with the rest value.</summary>
+        public void Release()
+        {
+            pressed = false;
+            if (type != InputActionType.PassThrough) return;
+            value = null;
+            if (isEnabled) performed?.Invoke(new CallbackContext(this));
+        }
 
         public struct CallbackContext
         {

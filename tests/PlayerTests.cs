@@ -18,7 +18,7 @@ public class PlayerTests : World
         Host.Run(0.5f);
         Assert.True(player.transform.position.z > 1);
         Assert.Equal(0, player.transform.position.x, 3);
-        input.Movement.Press(Vector2.zero);
+        input.Movement.Release();
         Host.Run(0.1f);
         float coasting = rb.velocity.z;
         Host.Run(0.1f);
@@ -99,7 +99,7 @@ public class PlayerTests : World
         Assert.Same(hud.reticles[0], hud.reticle.sprite);
         input.WeaponSwapValue.Press(new Vector2(0, 120));
         Host.Frame();
-        input.WeaponSwapValue.Press(Vector2.zero);
+        input.WeaponSwapValue.Release();
         Host.Frame();
         Assert.Equal(Weapons.Shotgun, shooting.selectedWeapon);
 
