@@ -266,7 +266,7 @@ public class Scenes
             foreach (Rigidbody rb in UnityEngine.Object.FindObjectsOfType<Rigidbody>())
             {
                 Vector3 position = rb.transform.position;
-                if (Math.Abs(position.x) > 100 || Math.Abs(position.z) > 100) continue;
+                if (Math.Abs(position.x) > floor.size.x / 2 || Math.Abs(position.z) > floor.size.z / 2) continue;
                 if (position.y > 0.01f) { above.Add(rb); continue; }
                 rb.transform.position = new Vector3(position.x, 0, position.z);
                 if (rb.velocity.y < 0) rb.velocity = new Vector3(rb.velocity.x, 0, rb.velocity.z);
