@@ -270,6 +270,7 @@ public class BasePlayer : MonoBehaviour
         if (scroll.y != 0)
         {
             SwapWeapon();
+            scroll = Vector2.zero;
         }
     }
 

@@ -35,6 +35,7 @@ public class BedMonsterAI : MonoBehaviour {
 
     [SerializeField] private EventReference _bedFootstep;
     private Coroutine walkingCycle;
+    private Coroutine outOfBed;
     [SerializeField] [Range(0,100)] private float _firstStepPercent;
     [SerializeField] [Range(0,100)] private float _secondStepPercent;
 
@@ -96,10 +97,8 @@ public class BedMonsterAI : MonoBehaviour {
         float distanceToChar = (player.transform.position - transform.position).magnitude; //too far? move towards
 
         if (distanceToChar <= handler.detectionRadius && !stunned && CanSeePlayer()){
-            // This starts a new OutOfBed coroutine on every physics step the player is seen, so
-            // the pop animation flag is re-set each step until bedState turns false a second after
-            // the first sighting.
-            StartCoroutine(OutOfBed());
+            // OutOfBed runs once, on the first sighting; bedState turns false a second later.
+            if (outOfBed == null) outOfBed = StartCoroutine(OutOfBed());
 
             // Nothing moves, turns or attacks until OutOfBed has finished and cleared bedState.
             if (!bedState) {

@@ -88,6 +88,7 @@ public class CameraSwitching : MonoBehaviour
 
         // Set credits UI off
 
+        CancelInvoke("LoadCreditsUI");
         creditsCanvas.SetActive(false);
     }
 
@@ -133,6 +134,7 @@ public class CameraSwitching : MonoBehaviour
 
         // Set UI off
 
+        CancelInvoke("LoadCreditsUI");
         creditsCanvas.SetActive(false);
     }
 
@@ -150,6 +152,7 @@ public class CameraSwitching : MonoBehaviour
 
         // Set UI off
 
+        CancelInvoke("LoadCreditsUI");
         creditsCanvas.SetActive(false);
     }
 

@@ -20,7 +20,7 @@ public class DuckGrenade : MonoBehaviour
     [SerializeField] EventReference _duckBounce;
     [SerializeField] EventReference _duckExplosion;
 
-    [SerializeReference] private GameObject _explosionVFX;
+    [SerializeField] private GameObject _explosionVFX;
 
     private float explosionScale;
     [SerializeField] private float scalePerBounce;

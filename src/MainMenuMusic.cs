@@ -58,6 +58,8 @@ public class MainMenuMusic : MonoBehaviour
         }
         else
         {
+            // The instance belongs to the first copy, so this one leaves it playing.
+            needsToDisable = false;
             Destroy(gameObject);
         }
     }

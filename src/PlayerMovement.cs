@@ -104,7 +104,7 @@ public class PlayerMovement : MonoBehaviour
 
     /// <summary>
     /// Dash sets velocity once and waits dashSteps intervals of dashSpeed / dashSteps seconds; e.g.
-    /// 6 m, 0.3 s, 6 steps gives 1 m/s velocity for six 0.05 s waits.
+    /// 6 m, 0.3 s, 6 steps gives 20 m/s velocity for six 0.05 s waits.
     /// </summary>
     private IEnumerator Dash()
     {
@@ -113,7 +113,7 @@ public class PlayerMovement : MonoBehaviour
         // Cross of down and camera right is the flat camera forward, matching the walking push.
         Vector3 dashDirection = movement.x * _cam.transform.right + movement.y * Vector3.Cross(Vector3.down, _cam.transform.right);
         float dashStepDistance = dashDistance / dashSteps;
-        rb.velocity = dashDirection * dashStepDistance;
+        rb.velocity = dashDirection * (dashDistance / dashSpeed);
         transform.GetChild(0).forward = dashDirection;
         //SetBool to Is Dashing in Animator Here
         girlAnimator.SetBool("isDashing?", isDashing);

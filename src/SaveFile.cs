@@ -110,7 +110,7 @@ public class SaveFile : MonoBehaviour
 
     public void ReadSaveFile()
     {
-        StreamReader sr = new StreamReader(path);
+        using StreamReader sr = new StreamReader(path);
         //PlayerHandler Reading
         playerHandler.currentHealth = int.Parse(sr.ReadLine());
         int resolution = int.Parse(sr.ReadLine());

@@ -144,10 +144,10 @@ public class ShootingTest : MonoBehaviour
         Vector3 startPos = mainCamera.transform.position + Vector3.Project(transform.position - mainCamera.transform.position, mainCamera.transform.forward);
         Vector3 mainDirection = new Vector3();
         List<LineRenderer> lineRenderers = new List<LineRenderer>();
-        girlAnimator.SetBool("isFiring?", true);
         // With no ammo canShotgun stays false until ShotgunReload restores it.
         if (handler.shotgunAmmo > 0)
         {
+            girlAnimator.SetBool("isFiring?", true);
             handler.shotgunAmmo -= 1;
 
             // Each shot restarts the reload timer, so ammo only refills after a pause of

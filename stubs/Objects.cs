@@ -167,6 +167,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time);
+        public void CancelInvoke(string methodName) => Host.CancelInvoke(this, methodName);
     }
 
     public class Coroutine

@@ -96,6 +96,8 @@ public class EnemyTests : World
         Assert.Equal(10, bed.transform.position.z);
         Host.Run(1);
         Assert.True(bed.transform.position.z < 10);
+        // Out of bed it keeps seeing the player, at whatever frame rate, without popping again.
+        for (int i = 0; i < 72; i++) { Host.Frame(1 / 144f); Assert.False(animator.GetBool("isPopping?")); }
         Assert.True(Field<CapsuleCollider>(bed, "monsterCollider").enabled);
 
         for (int i = 0; i < 600 && !bed.canSquish; i++) Host.Frame();

@@ -36,7 +36,9 @@ public class PlayerTests : World
         input.Dash.Press();
         Assert.True(animator.GetBool("isDashing?"));
         Assert.Equal(0, player.GetComponent<BasePlayer>().dashMask.rectTransform.anchoredPosition.x);
-        Host.Run(0.5f);
+        Host.Run(0.3f);
+        Assert.InRange(player.transform.position.x, 2, 6);
+        Host.Run(0.2f);
         input.Dash.Press();
         Assert.False(animator.GetBool("isDashing?"));
         Host.Run(0.9f);
@@ -102,6 +104,10 @@ public class PlayerTests : World
         input.WeaponSwapValue.Release();
         Host.Frame();
         Assert.Equal(Weapons.Shotgun, shooting.selectedWeapon);
+        input.WeaponSwapValue.Press(new Vector2(0, -120));
+        Host.Run(0.1f);
+        Assert.Equal(Weapons.Pencil, shooting.selectedWeapon);
+        input.WeaponSwapValue.Release();
 
         Scenes.Handler.currentHealth = 7;
         Host.Frame();
@@ -169,6 +175,7 @@ public class PlayerTests : World
         Host.Run(1);
         Shoot();
         Assert.Equal(12, enemy.handler.currentHealth);
+        Assert.False(Field<Animator>(player.GetComponent<ShootingTest>(), "girlAnimator").GetBool("isFiring?"));
         Host.Run(1.1f);
         Assert.Equal(2, Scenes.Handler.shotgunAmmo);
         Shoot();
