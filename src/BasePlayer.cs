@@ -255,13 +255,12 @@ public class BasePlayer : MonoBehaviour
 
         enemies = GameObject.FindGameObjectsWithTag("Enemy");
 
-        // Despite its name this is health lost, e.g. max 10 and current 7 give 3.
-        float healthPercent = _handler.maxHealth - _handler.currentHealth;
+        float healthLost = _handler.maxHealth - _handler.currentHealth;
 
-        float healthRemaining = Mathf.InverseLerp(0, _handler.maxHealth, healthPercent);
+        float healthLostFraction = Mathf.InverseLerp(0, _handler.maxHealth, healthLost);
 
         // Shifts the bar down 16 units per tenth of health lost, e.g. 3 of 10 lost gives -48.
-        HealthBar.rectTransform.anchoredPosition = new Vector2(0, (-16f) * (healthRemaining * 10));
+        HealthBar.rectTransform.anchoredPosition = new Vector2(0, (-16f) * (healthLostFraction * 10));
 
         EnemyText.text = "- " + enemies.Length.ToString();
         ShotgunText.text = _handler.shotgunAmmo.ToString() + "/2";
@@ -425,8 +424,8 @@ public class BasePlayer : MonoBehaviour
                 : normalized == 1
                     ? 1
                     : normalized < 0.5f
-                        ? (float)Mathf.Pow(2, 20 * normalized - 10) / 2
-                        : (2 - (float)Mathf.Pow(2, -20 * normalized + 10)) / 2;
+                        ? Mathf.Pow(2, 20 * normalized - 10) / 2
+                        : (2 - Mathf.Pow(2, -20 * normalized + 10)) / 2;
 
             maskObj.localScale = Vector3.Lerp(startScale, Vector3.one * scaleValue, normalized);
             elapsedTime += Time.deltaTime;
