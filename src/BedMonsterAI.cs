@@ -140,8 +140,7 @@ public class BedMonsterAI : MonoBehaviour {
             StartCoroutine(damageSet());
 
             if (agent.enabled) {
-                Vector3 temp = player.transform.position;
-                agent.SetDestination(temp);
+                agent.SetDestination(player.transform.position);
             }
         }
     }

@@ -230,9 +230,8 @@ public class BroccoliniAI : MonoBehaviour
             }
             handler.currentHealth -= damage;
             RuntimeManager.PlayOneShotAttached(_brocHurt, gameObject);
-            Vector3 temp = player.transform.position;
             if (agent.enabled) {
-                agent.SetDestination(temp);
+                agent.SetDestination(player.transform.position);
             }
         }
     }

@@ -39,8 +39,7 @@ public class EnemyHandler : ScriptableObject
     /// </summary>
     public EnemyHandler Clone()
     {
-        EnemyHandler clone = Instantiate(this);
-        return clone;
+        return Instantiate(this);
     }
 
     /// <summary>

@@ -48,8 +48,7 @@ public class LevelSO : ScriptableObject
                     levelOrder.Add(null);
                     continue;
                 case RoomType.Random: 
-                    string randomScene = GetUniqueRandomScene(levels[i].layoutIndex);
-                    levelOrder.Add(randomScene);
+                    levelOrder.Add(GetUniqueRandomScene(levels[i].layoutIndex));
                     continue;
                 case RoomType.Curated:
                     levelOrder.Add(levels[i].scene);
