@@ -177,8 +177,8 @@ public class BroccoliniAI : MonoBehaviour
         // Horizontal speed grows with distance, so the jump covers about distance times
         // broccoliniJumpForceX per second; e.g. distance 4 and a factor of 1 gives 4 units per
         // second.
-        float flightDuration = horiDirection2Char.magnitude*handler.broccoliniJumpForceX;
-        Vector3 linearV = horiDirection2Char.normalized * flightDuration;
+        float jumpSpeed = horiDirection2Char.magnitude*handler.broccoliniJumpForceX;
+        Vector3 linearV = horiDirection2Char.normalized * jumpSpeed;
         rb.velocity = linearV;
 
         float localTime = 0;

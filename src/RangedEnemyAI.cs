@@ -161,9 +161,9 @@ public class RangedEnemyAI : MonoBehaviour
 
         }
 
-        // ieNumeratorActive stays true for a full throw cycle, 0.4s before release and 0.6s after,
-        // so at most one projectile leaves each second.
-        if(isPlayerInRange && isPlayerInView && !ieNumeratorActive) StartCoroutine(FireProjectile());
+        // fireProjectileActive stays true for a full throw cycle, 0.4s before release and 0.6s
+        // after, so at most one projectile leaves each second.
+        if(isPlayerInRange && isPlayerInView && !fireProjectileActive) StartCoroutine(FireProjectile());
     }
 
     private void UpdateStats()
@@ -177,10 +177,10 @@ public class RangedEnemyAI : MonoBehaviour
         else agent.stoppingDistance = handler.attackRadius;
     }
 
-    private bool ieNumeratorActive = false;
+    private bool fireProjectileActive = false;
     private IEnumerator FireProjectile(){
         shot = true;
-        ieNumeratorActive = true;
+        fireProjectileActive = true;
         yield return new WaitForSeconds(0.4f);
         GameObject tempProjectile = Instantiate(projectile);
         tempProjectile.GetComponent<Transform>().position = projectileStartPosition;
@@ -197,7 +197,7 @@ public class RangedEnemyAI : MonoBehaviour
         temp.ChalkHit = _chalkHit;
         temp.ChalkBreak = _chalkBreak;
         yield return new WaitForSeconds(0.6f);
-        ieNumeratorActive = false;
+        fireProjectileActive = false;
     }
 
     public IEnumerator damageSet(){

@@ -12,7 +12,7 @@ public class WaveSpawning : MonoBehaviour
     private bool nextWaveReady = true;
     private List<GameObject> waveList;
     private int currentWave = 0;
-    private bool ie_CoolDownActive = false;
+    private bool waveCooldownActive = false;
 
     // Start is called before the first frame update
     void Start()
@@ -59,7 +59,7 @@ public class WaveSpawning : MonoBehaviour
 
     public void StartWave(int index)
     {
-        if (!allWavesCleared && !ie_CoolDownActive && nextWaveReady)
+        if (!allWavesCleared && !waveCooldownActive && nextWaveReady)
         {
             waveList[index].SetActive(true);
         }
@@ -67,11 +67,11 @@ public class WaveSpawning : MonoBehaviour
 
     private IEnumerator WaveCooldown()
     {
-        ie_CoolDownActive = true;
+        waveCooldownActive = true;
         // Realtime wait, so the cooldown still runs when timeScale is zero.
         yield return new WaitForSecondsRealtime(waveCooldown);
         nextWaveReady = true;
-        ie_CoolDownActive = false;
+        waveCooldownActive = false;
     }
 
 }
