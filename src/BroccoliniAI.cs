@@ -178,8 +178,7 @@ public class BroccoliniAI : MonoBehaviour
         // broccoliniJumpForceX per second; e.g. distance 4 and a factor of 1 gives 4 units per
         // second.
         float jumpSpeed = horiDirection2Char.magnitude*handler.broccoliniJumpForceX;
-        Vector3 linearV = horiDirection2Char.normalized * jumpSpeed;
-        rb.velocity = linearV;
+        rb.velocity = horiDirection2Char.normalized * jumpSpeed;
 
         float localTime = 0;
         // JumpAir: ~1 second

@@ -9,7 +9,7 @@ public class ChangeCthuluPos : MonoBehaviour
     private void OnTriggerEnter(Collider other)
     {
         // Only the player sets off the move; other colliders are ignored.
-        if (other.gameObject.tag == ("Player"))
+        if (other.gameObject.tag == "Player")
         {
             // Needs an object tagged Cthulhu with MoveObject, and the move is passed on before the
             // position is set directly.

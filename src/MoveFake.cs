@@ -15,7 +15,7 @@ public class MoveFake : MonoBehaviour
     {
         Vector3 targetOffset = _betweenObject.position - _toTrack.position;
         // y is dropped so the object only turns about the vertical axis.
-        Vector3 directionToCamera = Vector3.Scale((transform.position - Camera.main.transform.position), new Vector3(1, 0, 1));
+        Vector3 directionToCamera = Vector3.Scale(transform.position - Camera.main.transform.position, new Vector3(1, 0, 1));
 
         // Forward part of the offset is kept and the sideways part flipped.
         transform.position = _betweenObject.position + Vector3.Project(targetOffset, _betweenObject.forward) + (Vector3.Project(targetOffset, _betweenObject.right) * -1);

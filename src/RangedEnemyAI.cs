@@ -183,7 +183,7 @@ public class RangedEnemyAI : MonoBehaviour
         fireProjectileActive = true;
         yield return new WaitForSeconds(0.4f);
         GameObject tempProjectile = Instantiate(projectile);
-        tempProjectile.GetComponent<Transform>().position = projectileStartPosition;
+        tempProjectile.transform.position = projectileStartPosition;
 
         // play chalk throw sound
         RuntimeManager.PlayOneShotAttached(_chalkThrow, tempProjectile);
