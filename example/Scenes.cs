@@ -214,12 +214,12 @@ public class Scenes
         MenuMusic(Event("event:/Music/MainMenu"));
     }
 
-    /// <summary>The menu's music object, kept across scene loads.</summary>
-    public MainMenuMusic MenuMusic(EventReference music)
+    /// <summary>The menu's music object, kept across scene loads unless staysOnLoad is false.</summary>
+    public MainMenuMusic MenuMusic(EventReference music, bool staysOnLoad = true)
     {
         GameObject go = Make("Music");
         go.SetActive(false);
-        MainMenuMusic component = Add<MainMenuMusic>(go, ("_mainMenuMusic", music), ("handler", Handler), ("StaysOnLoad", true));
+        MainMenuMusic component = Add<MainMenuMusic>(go, ("_mainMenuMusic", music), ("handler", Handler), ("StaysOnLoad", staysOnLoad));
         go.SetActive(true);
         return component;
     }

@@ -131,10 +131,7 @@ public class MenuTests : World
         MainMenuMusic second = Scenes.MenuMusic(Scenes.Event("event:/Music/MainMenu"));
         Host.Run(0.05f);
         Assert.True(second == null);
-        GameObject local = Scenes.Make("Music");
-        local.SetActive(false);
-        Scenes.Add<MainMenuMusic>(local, ("_mainMenuMusic", Scenes.Event("event:/Music/MainMenu")), ("handler", Scenes.Handler));
-        local.SetActive(true);
+        MainMenuMusic local = Scenes.MenuMusic(Scenes.Event("event:/Music/MainMenu"), staysOnLoad: false);
         Host.Run(0.05f);
         Assert.Equal((true, false), (local == null, music.stopped));
         Assert.False(Scenes.MenuMusic(default).gameObject.activeSelf);
